@@ -1,0 +1,19 @@
+using System;
+using System.ServiceModel;
+
+namespace KactusDiscovery
+{
+	/// <summary>Crea el canal WCF (net.tcp, con sesión) hacia el servicio alojado en la ip y el puerto dados</summary>
+	public class ServiceWrapper<T>
+	{
+		public T Channel { get; private set; }
+
+		/// <param name="valueA">Ip del servidor donde esta el servicio</param>
+		/// <param name="valueB">Puerto del servidor</param>
+		public ServiceWrapper(String valueA, String valueB)
+		{
+			EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/");
+			Channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), address).CreateChannel();
+		}
+	}
+}
