@@ -81,14 +81,11 @@ namespace MiroMex
 				else
 					return p_data_out;
 			}
-			catch (TimeoutException)
+			catch (TimeoutException ex)
 			{
 				InicializaServer();
-				object p_data_out = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-				if(p_data_out == null)
-					return DBNull.Value;
-				else
-					return p_data_out;
+				// The server may already have applied the delta, so it is not sent again.
+				throw new COMException(ex.GetType().FullName+Message);
 			}
 			catch (Exception ex)
 			{
@@ -290,6 +287,8 @@ namespace MiroMex
 		{
 			g_valueA = valueA;
 			g_valueB = valueB;
+			if(com != null)
+				((IClientChannel)com).Abort();
 			/*se asigna la ip y puerto y se crea una conexion de wcf*/
 			com = new KactusDiscovery.ServiceWrapper<ISybeZoWCF>(valueA, valueB).Channel;
 		}
@@ -523,14 +522,11 @@ namespace MiroMex
 				pDataOUT = p_dataOUT;
 				return i;
 			}
-			catch (TimeoutException)
+			catch (TimeoutException ex)
 			{
 				InicializaServer();
-				object[] p_dataIN = (Object[])pDataIN;
-				object[] p_dataOUT;
-				int i = com.EjecutarSQL( p_dataIN, out p_dataOUT, out pStError);
-				pDataOUT = p_dataOUT;
-				return i;
+				// The server may already have run the statement, so it is not sent again.
+				throw new COMException(ex.GetType().FullName+"  "+Message);
 			}
 			catch (Exception ex)
 			{
@@ -555,13 +551,13 @@ namespace MiroMex
 			{
 				pDataOut = 0;
 				pStError = ex.Message;
-				return 0;
+				return 1;
 			}
 			catch (TimeoutException ex)
 			{
 				pDataOut = 0;
 				pStError = ex.Message;
-				return 0;
+				return 1;
 			}
 			catch (Exception ex)
 			{

@@ -100,6 +100,10 @@ namespace MiroMex.Tests
 			Assert.Equal("fila1;fila2;", Encoding.UTF8.GetString(packet));
 			Assert.Equal(2, recsOut);
 			Assert.Contains(provider, ((string)sybeZo.AS_GetProviderNames()).Split(','));
+
+			RestartServer(); // a timed-out packet is reported, not sent again
+			Assert.StartsWith("System.TimeoutException", Assert.Throws<COMException>(() => sybeZo.AS_ApplyUpdates(provider, Encoding.UTF8.GetBytes("fila3;"), 0, out errorCount, ref ownerData)).Message);
+			Assert.Equal("fila1;fila2;", Encoding.UTF8.GetString((byte[])GetRecords(out recsOut, ref parameters)));
 		}
 
 		[Fact]
@@ -154,6 +158,9 @@ namespace MiroMex.Tests
 			Assert.Equal(2, sybeZo.EjecutarSQL(new object[] { "SELECT 1", 5 }, out dataOut, out error));
 			Assert.Equal(new object[] { "SELECT 1", 5 }, dataOut);
 			Assert.Equal("", error);
+
+			RestartServer(); // a timed-out statement is reported, not run again
+			Assert.StartsWith("System.TimeoutException", Assert.Throws<COMException>(() => sybeZo.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error)).Message);
 		}
 
 		[Fact]
@@ -200,7 +207,7 @@ namespace MiroMex.Tests
 			Login();
 			RestartServer();
 			string error;
-			Assert.Equal(0, sybeZo.Procesar(new object[] { "a" }, out dataOut, out error));
+			Assert.Equal(1, sybeZo.Procesar(new object[] { "a" }, out dataOut, out error));
 			Assert.False(String.IsNullOrEmpty(error));
 			Assert.Equal(0, dataOut);
 		}
