@@ -36,8 +36,8 @@ namespace MiroMex
 		object g_data_in;
 		object g_data_out;
 		string g_Txterror;
-		string g_valueA;
-		string g_valueB;
+		string g_ip;
+		string g_puerto;
 		/// <summary>Constructor</summary>
 		public SybeZo()
 		{
@@ -51,7 +51,7 @@ namespace MiroMex
 		{
 			// Set_Appserver must run first because it replaces com with a new channel. The login
 			// that follows is sent on that new channel.
-			Set_Appserver(g_valueA, g_valueB);
+			Set_Appserver(g_ip, g_puerto);
 			if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
 				throw new COMException(g_Txterror);
 		}
@@ -285,8 +285,8 @@ namespace MiroMex
 		/// <param name="valueB">Puerto del servidor lalojado</param>
 		public void Set_Appserver(String valueA, String valueB)
 		{
-			g_valueA = valueA;
-			g_valueB = valueB;
+			g_ip = valueA;
+			g_puerto = valueB;
 			if(com != null)
 				((IClientChannel)com).Abort();
 			/*se asigna la ip y puerto y se crea una conexion de wcf*/

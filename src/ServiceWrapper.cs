@@ -8,11 +8,11 @@ namespace KactusDiscovery
 	{
 		public T Channel { get; private set; }
 
-		/// <param name="valueA">Ip del servidor donde esta el servicio</param>
-		/// <param name="valueB">Puerto del servidor</param>
-		public ServiceWrapper(String valueA, String valueB)
+		/// <param name="ip">Ip del servidor donde esta el servicio</param>
+		/// <param name="puerto">Puerto del servidor</param>
+		public ServiceWrapper(String ip, String puerto)
 		{
-			EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/");
+			EndpointAddress address = new EndpointAddress("net.tcp://" + ip + ":" + puerto + "/");
 			Channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), address).CreateChannel();
 		}
 	}
