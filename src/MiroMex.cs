@@ -103,15 +103,14 @@ namespace MiroMex
 			if(Params is DBNull)
 				Params = "";
 			object[] p;
-			// Params is never DBNull here because the check above replaced it with an empty
-			// string. A non-array value, including that empty string, is wrapped as a one-element
-			// array, since the service expects object[].
-			if(Params is Object[] && !(Params is DBNull))
+			// A non-array value, including the empty string that replaced DBNull, is wrapped as a
+			// one-element array, since the service expects object[].
+			if(Params is Object[])
 				p = (Object[])Params;
 			else
 			{
 				p = new Object[1];
-				p[0] = (Object)Params;
+				p[0] = Params;
 			}
 			try
 			{
@@ -156,7 +155,7 @@ namespace MiroMex
 			else
 			{
 				p = new Object[1];
-				p[0] = (Object)"";
+				p[0] = "";
 			}
 			try
 			{
@@ -455,8 +454,7 @@ namespace MiroMex
 			try
 			{
 				object[] p_dataIN = (Object[])pDataIN;
-				int i = com.GenerarRMT(p_dataIN);
-				return i;
+				return com.GenerarRMT(p_dataIN);
 			}
 			catch (FaultException ex)
 			{
